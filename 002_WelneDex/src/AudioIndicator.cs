@@ -38,6 +38,7 @@ namespace WelneDex
             }
             try
             {
+                Load();
                 if (sync)
                 {
                     // Blocks the calling thread until the sound ends.
@@ -47,7 +48,7 @@ namespace WelneDex
                 {
                     Play();
                 }
-                // Play returns after loading the stream, so closing it here does not stop the
+                // The stream was read by Load above, so closing it here does not stop the
                 // asynchronous sound.
                 Stream.Close();
                 this.Stream = null;
