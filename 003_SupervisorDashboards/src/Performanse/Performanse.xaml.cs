@@ -864,8 +864,8 @@ namespace SupervisorDashboards.Performanse
                         BrojDokumenata = new PTuple
                         {
                             ispunjeno = decimal.Parse(row[6].ToString()),
-                            koef_i = k63,
-                            koef_i_p = k53,
+                            koef_i = k64,
+                            koef_i_p = k54,
                             Naziv = "",
                             Opis = "",
                             vreme = long.Parse(row[2].ToString()),
@@ -965,7 +965,7 @@ namespace SupervisorDashboards.Performanse
                         BrojDokumenata = new PTuple
                         {
                             ispunjeno = decimal.Parse(row[4].ToString()),
-                            koef_i = k23,
+                            koef_i = k24,
                             koef_i_p = default,
                             Naziv = "",
                             Opis = "",
@@ -1282,8 +1282,8 @@ namespace SupervisorDashboards.Performanse
                         BrojDokumenata = new PTuple
                         {
                             ispunjeno = decimal.Parse(row[6].ToString()),
-                            koef_i = k83,
-                            koef_i_p = k73,
+                            koef_i = k84,
+                            koef_i_p = k74,
                             Naziv = "",
                             Opis = "",
                             vreme = long.Parse(row[2].ToString()),

@@ -251,8 +251,8 @@ namespace SupervisorDashboards.Prijem
 								  doRobeExist = doj.DirektnoOdvojenaRoba.Count() > 0
 
 							  };
-					// The IDisposable returned by DeferRefresh is not disposed here.
-					this.OdvajanjeKolekcija.DeferRefresh();
+					// The deferral is disposed at the end of this block, once the rows are in.
+					using var odlozeno = this.OdvajanjeKolekcija.DeferRefresh();
 					lsta.Clear();
 					foreach (var komad in doq)
 					{

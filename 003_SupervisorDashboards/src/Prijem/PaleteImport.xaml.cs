@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -8,6 +10,7 @@ using System.Windows;
 using BasicUtils.Interfaces;
 using MSWData;
 using MSWData.DataFactories;
+using OfficeOpenXml;
 
 namespace SupervisorDashboards.Prijem
 {
@@ -174,6 +177,68 @@ namespace SupervisorDashboards.Prijem
                 // which allows another load to start. PriDobID always has a value because the
                 // constructor sets it.
                 loadTask = Task.Run(() => RunUcitavanje(fpath, pridobid, bispdob, cts.Token)).ContinueWith((state) => { loadTask = null; });
+            }
+        }
+
+        /// <summary>
+        /// Reads the chosen .xlsx on a pool thread: the first worksheet, a header row, then per row
+        /// the pallet reference, the article code and the quantity needed. Article codes that
+        /// Artikli does not hold go to SporniArtikli, and confirming is allowed only without them.
+        /// </summary>
+        private void RunUcitavanje(string fpath, int pridobid, string bispdob, CancellationToken token)
+        {
+            try
+            {
+                Dispatcher.Invoke(() => { SelectedTabIndex = 1; ProgressIsIndeterminate = true; ProgressMessage = "Učitava se fajl sa paletama..."; });
+                var lista = new List<PaleteRedModel>();
+                using (var ep = new ExcelPackage(new FileInfo(fpath)))
+                {
+                    var ws = ep.Workbook.Worksheets.First();
+                    int poslednjiRed = ws.Dimension?.End.Row ?? 0;
+                    for (int r = 2; r <= poslednjiRed; r++)
+                    {
+                        token.ThrowIfCancellationRequested();
+                        string artikal = ws.Cells[r, 2].Text.Trim();
+                        // Rows without an article code are empty rows of the sheet.
+                        if (artikal == "")
+                            continue;
+                        lista.Add(new PaleteRedModel
+                        {
+                            priDobID = pridobid,
+                            LoadNumber = bispdob,
+                            PalletReference = ws.Cells[r, 1].Text.Trim(),
+                            Artikal = artikal,
+                            Potrebno = Convert.ToDecimal(ws.Cells[r, 3].Value, CultureInfo.InvariantCulture)
+                        });
+                    }
+                }
+
+                Dispatcher.Invoke(() => { ProgressMessage = "Proveravaju se artikli..."; });
+                List<string> sporni;
+                using (var dm = ModelFactory.getMSWModel())
+                {
+                    var sifre = lista.Select((i) => i.Artikal).Distinct().ToList();
+                    var postojece = dm.Artikli.Where((art) => sifre.Contains(art.artikal)).Select((art) => art.artikal).ToList();
+                    sporni = sifre.Except(postojece).ToList();
+                }
+                token.ThrowIfCancellationRequested();
+
+                redovi = lista;
+                Dispatcher.Invoke(() =>
+                {
+                    SporniArtikli = sporni;
+                    ProgressIsIndeterminate = false;
+                    ProgressPercent = 100;
+                    ProgressMessage = $"Učitano redova: {lista.Count}. Spornih artikala: {sporni.Count}.";
+                    CanConfirm = !sporni.Any();
+                });
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            catch (Exception e)
+            {
+                Dispatcher.Invoke(() => { ProgressIsIndeterminate = false; ProgressMessage = BasicUtils.ExceptionProcessing.ExtractMessage(e); });
             }
         }
 

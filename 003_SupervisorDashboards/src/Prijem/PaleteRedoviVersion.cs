@@ -1,0 +1,9 @@
+namespace SupervisorDashboards.Prijem
+{
+    /// <summary>
+    /// Verzija redova paleta.
+    /// </summary>
+    public class PaleteRedoviVersion
+    {
+    }
+}
