@@ -1,5 +1,4 @@
 using System.Data.Entity;
-using System.Data.Entity.Infrastructure;
 using System.Data.Entity.SqlServer;
 using System.Data.SqlClient;
 
@@ -15,7 +14,6 @@ namespace MSWData
         {
             SetProviderFactory("System.Data.SqlClient", SqlClientFactory.Instance);
             SetProviderServices(SqlProviderServices.ProviderInvariantName, SqlProviderServices.Instance);
-            SetDefaultConnectionFactory(new SqlConnectionFactory());
             SetDatabaseInitializer<MSWEntities>(null);
         }
     }
