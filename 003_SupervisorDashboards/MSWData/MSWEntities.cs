@@ -31,6 +31,9 @@ namespace MSWData
         {
             // Tabele nose imena klasa.
             modelBuilder.Conventions.Remove<PluralizingTableNameConvention>();
+            // Količine su u šemi decimal(18,3), a koeficijenti decimal(18,4).
+            modelBuilder.Properties<decimal>().Configure(p => p.HasPrecision(18, 3));
+            modelBuilder.Entity<Koeficijenti>().Property(k => k.vrednost).HasPrecision(18, 4);
         }
     }
 }

@@ -46,7 +46,12 @@ namespace SupervisorDashboards.Tests
                 var tabela = Regex.Match(sql, @"CREATE TABLE " + set.Table + @" \((.*?)\n\);", RegexOptions.Singleline);
                 Assert.True(tabela.Success, set.Table);
                 foreach (var kolona in set.ElementType.Properties)
+                {
                     Assert.Matches(@"\n    " + kolona.Name + " ", tabela.Groups[1].Value + " ");
+                    // A decimal column keeps the precision and scale that the script gives it.
+                    if (kolona.TypeName == "decimal")
+                        Assert.Contains("\n    " + kolona.Name + " decimal(" + kolona.Precision + "," + kolona.Scale + ") ", tabela.Groups[1].Value);
+                }
             }
         }
 
