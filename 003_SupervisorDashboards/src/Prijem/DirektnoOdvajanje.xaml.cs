@@ -170,9 +170,9 @@ namespace SupervisorDashboards.Prijem
 							Dispatcher.Invoke( () => redovi = this.OdvajanjeLista);
 							foreach ( var red in redList)
 							{
-								// Rows that are not in the current list, for example during a full
-								// refresh, are skipped, and their totals arrive only if their time
-								// later moves past lastT.
+								// Rows that are not in the current list are skipped. A full refresh
+								// stops the sync and starts it again with an empty lastT, so every
+								// total is read again for the new rows.
 								DirektnoOdvajanjeModel? doItem = redovi.getItemByKey(red.doID);
 								if(doItem !=null)
 									Dispatcher.Invoke(() =>
@@ -224,6 +224,7 @@ namespace SupervisorDashboards.Prijem
 		protected async Task RunFullRefresh()
 		{
 			DirektnoOdvajanjeObservable<DirektnoOdvajanjeModel> lsta = this.OdvajanjeLista;
+			await StopSync();
 			try
 			{
 				using (MSWEntities ent = ModelFactory.getMSWModel())
@@ -268,6 +269,7 @@ namespace SupervisorDashboards.Prijem
 			{
 				Dispatcher.Invoke(() => this.StatusMessage = $" Došlo je od problema prilikom učitavanja liste direktnih odvajanja. {ExceptionProcessing.ExtractMessage(ex)}");
 			}
+			StartSync();
 		}
 
 		private async Task ClearOdvajanja()
