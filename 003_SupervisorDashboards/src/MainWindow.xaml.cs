@@ -22,7 +22,6 @@ namespace SupervisorDashboards
 
             odvajanje = new DirektnoOdvajanje(priDobID);
             tab_odvajanje.Content = odvajanje;
-            odvajanje.StartSync();
             NoviUvozPaleta();
         }
 
