@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using SELVAROData.CrossReference;
 using WelneDex;
@@ -25,7 +26,12 @@ namespace WelneDex.Tests
         public override void clearBarcodeCache() { Kes = null; }
         public override int? getArtikalID(string barkod) { return getBarcodeRef(barkod)?.artID; }
         public override List<BarcodeCrossRef> findBarcodeForArtID(int artID) { return Barkodovi.Where(b => b.artID == artID).ToList(); }
-        public override BarcodeCrossRef getBarcodeRef(string barkod) { return Barkodovi.FirstOrDefault(b => b.barkod == barkod); }
+        public override BarcodeCrossRef getBarcodeRef(string barkod)
+        {
+            if (barkod == "GRESKA")
+                throw new InvalidOperationException("Baza nije dostupna.");
+            return Barkodovi.FirstOrDefault(b => b.barkod == barkod);
+        }
         public override void Dispose() { }
     }
 
@@ -67,6 +73,15 @@ namespace WelneDex.Tests
             Assert.Contains(stigli, e => e.BarCode == null);
             Assert.Equal(7, proc.getArtikalID("96385074"));
             Assert.Null(proc.getArtikalID("000"));
+
+            // A failed lookup must not throw from the pool thread's callback. The test host swallows
+            // such exceptions, so the callback is called here on a finished lookup.
+            var tip = typeof(BarCodeProcessor<>).GetNestedType("processBarCodeDelegate", BindingFlags.NonPublic).MakeGenericType(typeof(TestRegistar));
+            var del = Delegate.CreateDelegate(tip, proc, "processBarCode");
+            var res = (IAsyncResult)tip.GetMethod("BeginInvoke").Invoke(del, new object[] { "GRESKA", null, del });
+            res.AsyncWaitHandle.WaitOne();
+            proc.GetType().GetMethod("barCodeDone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(proc, new object[] { res });
+            Assert.False(signal.Wait(200));
         }
 
         [Fact]

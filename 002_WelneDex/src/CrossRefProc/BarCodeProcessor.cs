@@ -194,9 +194,17 @@ namespace WelneDex.CrossRefProc
         private void barCodeDone(IAsyncResult res)
         {
             processBarCodeDelegate del = (processBarCodeDelegate)res.AsyncState;
-            // EndInvoke rethrows any exception from the lookup here, on the thread-pool thread,
-            // and then no event is raised.
-            BarcodeCrossRef idConv = del.EndInvoke(res);
+            // EndInvoke rethrows any exception from the lookup here, on the thread-pool thread. It is
+            // caught, so a failed lookup raises no event and does not end the process.
+            BarcodeCrossRef idConv;
+            try
+            {
+                idConv = del.EndInvoke(res);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             OnGotBarcode(idConv);
         }
 
