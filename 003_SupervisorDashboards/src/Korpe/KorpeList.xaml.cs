@@ -85,7 +85,7 @@ namespace SupervisorDashboards.Korpe
         /// Polling is stopped while deleting. Each row uses its own context and SaveChanges, so
         /// rows deleted before a failure stay deleted.
         /// </summary>
-        private void DeleteRowCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        private async void DeleteRowCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             try
             {
@@ -113,6 +113,9 @@ namespace SupervisorDashboards.Korpe
             }
             finally
             {
+                // The stopped loop has to end before StartRefresh can start a new one.
+                int ctr = 1000;
+                while (runRef != null && ctr-- > 0) await Task.Delay(100);
                 StartRefresh();
             }
 
@@ -120,15 +123,16 @@ namespace SupervisorDashboards.Korpe
         private void StartRefresh()
         {
             // runRef guards against a second polling loop. The continuation clears it when the
-            // task finishes.
+            // loop finishes: Unwrap makes runRef end with RunRefresh, not at its first await.
             if (runRef == null)
             {
                 // A fresh token source is made on each start, because a cancelled one cannot be
                 // reset.
                 cts = new CancellationTokenSource();
-                runRef = new Task(async () => await RunRefresh(cts.Token), cts.Token);
-                runRef.Start();
+                var outer = new Task<Task>(() => RunRefresh(cts.Token), cts.Token);
+                runRef = outer.Unwrap();
                 runRef.ContinueWith((state) => runRef = null);
+                outer.Start();
             }
         }
         private void StopRefresh()
@@ -229,14 +233,17 @@ namespace SupervisorDashboards.Korpe
                     ent.KorpeArtikli.RemoveRange(ent.KorpeArtikli);
                     await ent.SaveChangesAsync();
                 }
-                this.Cursor = Cursors.Arrow;
                 StatusMessage = null;
-                // Polling resumes only after a successful save.
-                StartRefresh();
             }
             catch (Exception ex)
             {
                 this.Dispatcher.Invoke(() => StatusMessage = "Pojavio se problem prilikom pražnjenja korpi. " + BasicUtils.ExceptionProcessing.ExtractMessage(ex));
+            }
+            finally
+            {
+                // The cursor is restored and polling resumes whether or not the save succeeded.
+                this.Cursor = Cursors.Arrow;
+                StartRefresh();
             }
         }
 

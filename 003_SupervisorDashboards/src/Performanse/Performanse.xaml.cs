@@ -268,8 +268,7 @@ namespace SupervisorDashboards.Performanse
             DateTime endDate = new DateTime(EndDate.Year, EndDate.Month, EndDate.Day, 23, 59, 59);
 
             // The users dictionary is keyed by uID. An operator id returned by a procedure but
-            // absent from Korisnici throws KeyNotFoundException at users[il]; the ?. only covers a
-            // null entry.
+            // absent from Korisnici gets no name.
             var users = await LoadUsers();
             //ulaganje robe
 
@@ -295,7 +294,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -341,7 +340,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -383,7 +382,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -428,7 +427,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -478,7 +477,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -538,7 +537,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -596,7 +595,7 @@ namespace SupervisorDashboards.Performanse
                     pdi = new PDataItem
                     {
                         uID = il,
-                        operater = users[il]?.ime,
+                        operater = users.GetValueOrDefault(il)?.ime,
                         Koeficijenti = KList
                     };
 
@@ -1396,15 +1395,31 @@ namespace SupervisorDashboards.Performanse
         /// </summary>
         private async void OsveziD_OnClick(object sender, RoutedEventArgs e)
         {
-            await LoadData();
+            try
+            {
+                await LoadData();
+            }
+            catch (Exception ex)
+            {
+                IsDataLoading = false;
+                MessageBox.Show("Došlo je do problema prilikom učitavanja podataka. " + ex.Message);
+            }
         }
 
         private async void OSveziK_OnClick(object sender, RoutedEventArgs e)
         {
             // Persists the edited coefficients before reloading, so the stored values match what
             // the new results were computed with.
-            SaveKList();
-            await LoadData();
+            try
+            {
+                SaveKList();
+                await LoadData();
+            }
+            catch (Exception ex)
+            {
+                IsDataLoading = false;
+                MessageBox.Show("Došlo je do problema prilikom čuvanja koeficijenata i učitavanja podataka. " + ex.Message);
+            }
         }
 
         private void TextBoxBase_OnTextChanged(object sender, TextChangedEventArgs e)

@@ -272,7 +272,7 @@ namespace SupervisorDashboards.Prijem
 			StartSync();
 		}
 
-		private async Task ClearOdvajanja()
+		private async Task ClearOdvajanja(CollectionViewGroup? isporuka = null)
 		{
 			try
 			{
@@ -282,6 +282,8 @@ namespace SupervisorDashboards.Prijem
 				using (MSWEntities ent = ModelFactory.getMSWModel())
 				{
 					var lst = ent.DirektnoOdvajanje.Where(i => i.priDobID == this.PriDobID).ToList();
+					// With a delivery group only the rows of that delivery are deleted.
+					lst.RemoveAll(i => isporuka != null && !Equals(i.brojIsporukeDob, isporuka.Name));
 					ent.DirektnoOdvajanje.RemoveRange(lst);
 					await ent.SaveChangesAsync();
 				}
@@ -357,9 +359,8 @@ namespace SupervisorDashboards.Prijem
 			}
 			else
 			{
-				// The upper level is the delivery group, but this clears every row for PriDobID,
-				// not only that delivery.
-				await ClearOdvajanja();
+				// The upper level is the delivery group, so only that delivery's rows are cleared.
+				await ClearOdvajanja(cg);
 			}
 		}
 

@@ -314,28 +314,6 @@ namespace SupervisorDashboards.Prijem
                 if (paleteRedModels.Any())
                 {
                     {
-                        using (MSWEntities we = ModelFactory.getMSWModel())
-                        {
-                            // Progress properties are dependency properties, so every update from
-                            // this worker thread goes through the Dispatcher.
-                            Dispatcher.Invoke(() => { ProgressIsIndeterminate = true; ProgressMessage = "Uklanjaju se stari podaci o paletama..."; });
-
-                            // Only deliveries that actually appear in the loaded rows have their
-                            // old pallets removed.
-                            var pdlist = paleteRedModels.Select((i) => i.priDobID).Distinct().ToList();
-
-                            // svi podaci o paletama i artiklima te palete
-                            IQueryable<Palete> p = we.Palete.Where((pl) => pdlist.Contains(pl.priDobID));
-                            // Removing the old pallets is saved here in its own context, outside
-                            // the transaction opened further down, so the removal stays even if
-                            // the later insert fails.
-                            foreach (Palete palete in p)
-                            {
-                                we.Palete.Remove(palete);
-                            }
-                            we.SaveChanges();
-                        };
-
                         // ucitaj artikle iz baze
                         using (var dm = ModelFactory.getMSWModel())
                         {
@@ -349,6 +327,24 @@ namespace SupervisorDashboards.Prijem
 
                             using (var transaction = dm.Database.BeginTransaction())
                             {
+                                // Progress properties are dependency properties, so every update from
+                                // this worker thread goes through the Dispatcher.
+                                Dispatcher.Invoke(() => { ProgressIsIndeterminate = true; ProgressMessage = "Uklanjaju se stari podaci o paletama..."; });
+
+                                // Only deliveries that actually appear in the loaded rows have their
+                                // old pallets removed.
+                                var pdlist = paleteRedModels.Select((i) => i.priDobID).Distinct().ToList();
+
+                                // svi podaci o paletama i artiklima te palete
+                                IQueryable<Palete> p = dm.Palete.Where((pl) => pdlist.Contains(pl.priDobID));
+                                // The old pallets are removed inside the same transaction as the new
+                                // ones, so a failed insert or commit keeps them.
+                                foreach (Palete palete in p)
+                                {
+                                    dm.Palete.Remove(palete);
+                                }
+                                dm.SaveChanges();
+
                                 var grps = artmap.ToList();
                                 rowCnt = grps.Count;
                                 Dispatcher.Invoke(() => { ProgressIsIndeterminate = false; ProgressMessage = "Ubacuju se redovi..."; });

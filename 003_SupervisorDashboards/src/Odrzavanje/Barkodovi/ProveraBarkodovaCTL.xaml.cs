@@ -98,12 +98,12 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
                         // ResultList in no fixed order.
                         ent.BarKodovi.AsNoTracking().AsParallel().ForAll(i =>
                         {
-                            Interlocked.Increment(ref currentCNT);
+                            int broj = Interlocked.Increment(ref currentCNT);
 
                             // Progress is pushed only every 1000 rows to keep UI-thread calls
                             // down. The final count is reported in finally.
-                            if (currentCNT % 1000 == 0)
-                                ReportProgress(currentCNT);
+                            if (broj % 1000 == 0)
+                                ReportProgress(broj);
 
                             if (i.barkod == null) { regFailed(i, BarcodeCheckResult.ERRTYPE.ISNULL); return; }
                             int barcodelen = i.barkod.Length;
@@ -144,6 +144,7 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
                 catch (Exception exc)
                 {
                     Trace.TraceError(exc.Message);
+                    Dispatcher.Invoke(() => MessageBox.Show("Došlo je do problema prilikom provere barkodova. " + BasicUtils.ExceptionProcessing.ExtractMessage(exc)));
                 }
                 finally
                 {
