@@ -35,7 +35,6 @@ namespace WelneDex
                 if (validateBcode(internalBuffer.ToString()))
                     OnGotBarcode(internalBuffer.ToString());
 
-                string junkbuff = internalBuffer.ToString();
                 // The buffer is reset even when the code was rejected, so whitespace-only input
                 // never carries over into the next scan.
                 internalBuffer = new StringBuilder();

@@ -65,9 +65,9 @@ namespace WelneDex.CrossRefProc
             {
                 // The buffer is swapped before the lookup starts, so characters typed meanwhile
                 // begin the next code.
-                string junkbuff = internalBuffer.ToString();
+                string barkod = internalBuffer.ToString();
                 internalBuffer = new StringBuilder();
-                processBarCodeInternal(junkbuff);
+                processBarCodeInternal(barkod);
             }
             else
             {
@@ -159,7 +159,7 @@ namespace WelneDex.CrossRefProc
         {
             if (validateBcode(barkod))
             {
-                BarCodeProcessor<T>.processBarCodeDelegate asyncFw = new BarCodeProcessor<T>.processBarCodeDelegate(processBarCode);
+                processBarCodeDelegate asyncFw = processBarCode;
                 // Delegate BeginInvoke runs on .NET Framework only; it throws
                 // PlatformNotSupportedException on .NET Core.
                 asyncFw.BeginInvoke(barkod, cb, asyncFw);
@@ -170,7 +170,7 @@ namespace WelneDex.CrossRefProc
         {
             if (validateBcode(barkod))
             {
-                BarCodeProcessor<T>.processBarCodeDelegate asyncFw = new BarCodeProcessor<T>.processBarCodeDelegate(processBarCode);
+                processBarCodeDelegate asyncFw = processBarCode;
                 // gotBarcode is raised from a thread-pool thread, so UI subscribers must marshal
                 // back to their own thread.
                 asyncFw.BeginInvoke(barkod, new AsyncCallback(barCodeDone), asyncFw);
