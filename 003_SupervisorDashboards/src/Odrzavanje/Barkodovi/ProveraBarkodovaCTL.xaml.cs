@@ -67,7 +67,7 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
         /// Starts signalled so the first run can enter. Each run takes it on entry and sets it
         /// again in finally, so only one check runs at a time.
         /// </summary>
-        AutoResetEvent art = new AutoResetEvent(true);
+        AutoResetEvent runGate = new AutoResetEvent(true);
 
         public ProveraBarkodovaCTL()
         {
@@ -82,7 +82,7 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
         {
             // A second start that cannot take the event within 100 ms returns without doing
             // anything.
-            if (art.WaitOne(100))
+            if (runGate.WaitOne(100))
             {
                 long total = 0;
                 int currentCNT = 0;
@@ -120,14 +120,14 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
 
                                 // Counting from the left, weights start at 3 for the 8-digit form
                                 // and at 1 for 13 digits, then alternate.
-                                var mult = (barcodelen % 2 == 0) ? 3 : 1; //13 digit
-                                var mind = (mult == 3) ? 1 : 3;
+                                var evenWeight = (barcodelen % 2 == 0) ? 3 : 1; //13 digit
+                                var oddWeight = (evenWeight == 3) ? 1 : 3;
 
                                 // The check digit is (10 - weighted sum of all but the last digit
                                 // mod 10) mod 10. The outer mod turns 10 into 0. For 4006381333931
                                 // the digits 4,0,0,6,3,8,1,3,3,3,9,3 weighted 1,3,1,3… sum to 89,
                                 // so the digit is (10 - 9) % 10 = 1.
-                                if (allDigits.Last() != ((10 - (allDigits.Take(barcodelen - 1).Select((c, ci) => c * ((ci % 2 == 0) ? mult : mind)).Sum() % 10)) % 10))
+                                if (allDigits.Last() != ((10 - (allDigits.Take(barcodelen - 1).Select((c, ci) => c * ((ci % 2 == 0) ? evenWeight : oddWeight)).Sum() % 10)) % 10))
                                 {
                                     regFailed(i, BarcodeCheckResult.ERRTYPE.CHECK, allDigits);
                                     return;
@@ -150,7 +150,7 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
                 {
                     // Released before the final report, so a new run can start as soon as the
                     // button is enabled again.
-                    art.Set();
+                    runGate.Set();
                     ReportProgress(currentCNT, false);
                 }
             }
@@ -224,11 +224,11 @@ namespace SupervisorDashboards.Odrzavanje.Barkodovi
                 if(allDigits!=null)
                 {
                     var barcodelen = allDigits.Length;
-                    var mult = (barcodelen % 2 == 0) ? 3 : 1; //13 digit
-                    var mind = (mult == 3) ? 1 : 3;
+                    var evenWeight = (barcodelen % 2 == 0) ? 3 : 1; //13 digit
+                    var oddWeight = (evenWeight == 3) ? 1 : 3;
                     // Overwrites the caller's digit array. For 96385070 the weighted sum of the
                     // first seven digits is 86, so the corrected code is 96385074.
-                    allDigits[barcodelen - 1] = ((10 - (allDigits.Take(barcodelen - 1).Select((c, ci) => c * ((ci % 2 == 0) ? mult : mind)).Sum() % 10)) % 10);
+                    allDigits[barcodelen - 1] = ((10 - (allDigits.Take(barcodelen - 1).Select((c, ci) => c * ((ci % 2 == 0) ? evenWeight : oddWeight)).Sum() % 10)) % 10);
                     correctedbarcode = String.Concat(allDigits);
                 }
                 AddResult( new BarcodeCheckResult(barkod.barkod, barkod.barkodID, errType, correctedbarcode) );
