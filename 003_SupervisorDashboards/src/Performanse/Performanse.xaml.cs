@@ -242,7 +242,7 @@ namespace SupervisorDashboards.Performanse
         {
             // Multiplier that turns the fractional ispunjeno_p into a percentage, so 0.85 becomes
             // 85.
-            int bcd = 100;
+            int mnozilacProcenta = 100;
             IsDataLoading = true;
             // Clearing the pending flag before loading lets a date or coefficient edit made during
             // the load mark the result as stale again.
@@ -508,12 +508,12 @@ namespace SupervisorDashboards.Performanse
                 pdi.ISTN_brojDokumenata_poen = sp?.BrojDokumenata?.poen ?? 0;
                 pdi.ISTN_brojLinija_poen = sp?.BrojLinija?.poen ?? 0;
                 pdi.ISTN_vremeTotal_H = sp?.BrojPikova?.vremeH ?? 0;
-                // Percentages are stored scaled by bcd; a null ispunjeno_p gives 0 through the
-                // outer ??.
-                pdi.ISTN_brojPikova_ispProc = (sp?.BrojPikova?.ispunjeno_p * (decimal)bcd) ?? 0;
-                pdi.ISTN_tezina_ispProc = (sp?.Masa?.ispunjeno_p * (decimal)bcd) ?? 0;
-                pdi.ISTN_brojLinija_ispProc = (sp?.BrojLinija?.ispunjeno_p * (decimal)bcd) ?? 0;
-                pdi.ISTN_brojDokumenata_ispProc = (sp?.BrojDokumenata?.ispunjeno_p * (decimal)bcd) ?? 0;
+                // Percentages are stored scaled by mnozilacProcenta; a null ispunjeno_p gives 0
+                // through the outer ??.
+                pdi.ISTN_brojPikova_ispProc = (sp?.BrojPikova?.ispunjeno_p * mnozilacProcenta) ?? 0;
+                pdi.ISTN_tezina_ispProc = (sp?.Masa?.ispunjeno_p * mnozilacProcenta) ?? 0;
+                pdi.ISTN_brojLinija_ispProc = (sp?.BrojLinija?.ispunjeno_p * mnozilacProcenta) ?? 0;
+                pdi.ISTN_brojDokumenata_ispProc = (sp?.BrojDokumenata?.ispunjeno_p * mnozilacProcenta) ?? 0;
                 pdi.ISTN_brojPikova_poen_p = sp?.BrojPikova?.poen_p ?? 0;
                 pdi.ISTN_tezina_poen_p = sp?.Masa?.poen_p ?? 0;
                 pdi.ISTN_brojLinija_poen_p = sp?.BrojLinija?.poen_p ?? 0;
@@ -569,10 +569,10 @@ namespace SupervisorDashboards.Performanse
                 pdi.ISMo_brojLinija_poen = sp?.BrojLinija?.poen ?? 0;
                 pdi.ISMo_vremeTotal_H = sp?.BrojPikova?.vremeH ?? 0;
                 // Same scaling to percent as for the station dispatch above.
-                pdi.ISMo_brojPikova_ispProc = (sp?.BrojPikova?.ispunjeno_p * (decimal)bcd) ?? 0;
-                pdi.ISMo_tezina_ispProc = (sp?.Masa?.ispunjeno_p * (decimal)bcd) ?? 0;
-                pdi.ISMo_brojLinija_ispProc = (sp?.BrojLinija?.ispunjeno_p * (decimal)bcd) ?? 0;
-                pdi.ISMo_brojDokumenata_ispProc = (sp?.BrojDokumenata?.ispunjeno_p * (decimal)bcd) ?? 0;
+                pdi.ISMo_brojPikova_ispProc = (sp?.BrojPikova?.ispunjeno_p * mnozilacProcenta) ?? 0;
+                pdi.ISMo_tezina_ispProc = (sp?.Masa?.ispunjeno_p * mnozilacProcenta) ?? 0;
+                pdi.ISMo_brojLinija_ispProc = (sp?.BrojLinija?.ispunjeno_p * mnozilacProcenta) ?? 0;
+                pdi.ISMo_brojDokumenata_ispProc = (sp?.BrojDokumenata?.ispunjeno_p * mnozilacProcenta) ?? 0;
                 pdi.ISMo_brojPikova_poen_p = sp?.BrojPikova?.poen_p ?? 0;
                 pdi.ISMo_tezina_poen_p = sp?.Masa?.poen_p ?? 0;
                 pdi.ISMo_brojLinija_poen_p = sp?.BrojLinija?.poen_p ?? 0;
