@@ -255,11 +255,11 @@ namespace SupervisorDashboards.Prijem
 					// The deferral is disposed at the end of this block, once the rows are in.
 					using var odlozeno = this.OdvajanjeKolekcija.DeferRefresh();
 					lsta.Clear();
-					foreach (var komad in doq)
+					foreach (var red in doq)
 					{
 						// Rows are added one at a time on the UI thread because the list backs a
 						// ListCollectionView bound to the grid.
-						Dispatcher.Invoke(() => lsta.Add(komad));
+						Dispatcher.Invoke(() => lsta.Add(red));
 					}
 
 				}

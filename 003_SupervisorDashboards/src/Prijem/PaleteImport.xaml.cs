@@ -322,8 +322,7 @@ namespace SupervisorDashboards.Prijem
                             // code are dropped without notice. Because the outer sequence is an
                             // in-memory list, the projected Artikli query is read in full.
                             var artmap = paleteRedModels.Join(dm.Artikli.Select((art) => new { artID = art.artID, artikal = art.artikal }), (rd) => rd.Artikal, (art) => art.artikal, (rd, art) => new { rd = rd, art = art })
-                                .GroupBy((c) => new { c.rd.priDobID, c.rd.LoadNumber, c.rd.PalletReference }, (c) => new { rd = c.rd, artid = c.art.artID })
-                                .Select((grp) => grp);
+                                .GroupBy((c) => new { c.rd.priDobID, c.rd.LoadNumber, c.rd.PalletReference }, (c) => new { rd = c.rd, artid = c.art.artID });
 
                             using (var transaction = dm.Database.BeginTransaction())
                             {
